@@ -43,5 +43,14 @@ namespace CadFilesExplorer.Options
             return str;
         }
 
+        /// <summary>
+        /// The SHA-256 of the text's UTF-8 bytes as lower-case hex, so hardware ids are compared
+        /// and sent only as hashes.
+        /// </summary>
+        public static string xbe750f8fdf4d8c1d(this string text)
+        {
+            return System.Convert.ToHexString(SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(text))).ToLowerInvariant();
+        }
+
     }
 }
