@@ -361,7 +361,8 @@ namespace CadFilesExplorer
                     TypeTable = DocumentTypesCache[ActiveDocumentTitle];
                 }
                 // FilterHintShown is never set to true in this file, so the hint is posted on
-                // every open of the window.
+                // every open of the window; DocumentEventHook subscribes the handlers once however
+                // often it is posted.
                 if (!FilterHintShown)
                 {
                     EventHook.Post(Lookup.Strings.FilterHint());

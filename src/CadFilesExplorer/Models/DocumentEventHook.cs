@@ -24,9 +24,13 @@ namespace CadFilesExplorer.Models
                 var uiDoc = uiApp.ActiveUIDocument;
                 var doc = uiDoc.Document;
                 // Handlers are only attached for this one request string; any other value does
-                // nothing, and posting it twice subscribes the same handlers twice.
+                // nothing. Each open of the window posts it, so the handlers are removed first and
+                // stay subscribed once.
                 if (opType == Lookup.Strings.L())
                 {
+                    uiApp.Application.DocumentChanged -= App.OnDocumentChanged;
+                    uiApp.Application.DocumentClosing -= App.OnDocumentClosing;
+                    uiApp.ViewActivated -= App.OnViewActivated;
                     uiApp.Application.DocumentChanged += App.OnDocumentChanged;
                     uiApp.Application.DocumentClosing += App.OnDocumentClosing;
                     uiApp.ViewActivated += App.OnViewActivated;

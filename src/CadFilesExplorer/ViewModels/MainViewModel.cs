@@ -21,7 +21,13 @@ public class MainViewModel : INotifyPropertyChanged
         set
         {
             if (Equals(value, _instanceTable)) return;
+            // Rows are watched per table, so a table replaced here (as OnViewActivated does) keeps
+            // the "select all" box in step with its rows.
+            foreach (var item in _instanceTable)
+                item.PropertyChanged -= OnInstancePropertyChanged;
             _instanceTable = value;
+            foreach (var item in _instanceTable)
+                item.PropertyChanged += OnInstancePropertyChanged;
             OnPropertyChanged(nameof(InstanceTable));
         }
     }
@@ -32,7 +38,11 @@ public class MainViewModel : INotifyPropertyChanged
         set
         {
             if (Equals(value, _typeTable)) return;
+            foreach (var item in _typeTable)
+                item.PropertyChanged -= OnTypePropertyChanged;
             _typeTable = value;
+            foreach (var item in _typeTable)
+                item.PropertyChanged += OnTypePropertyChanged;
             OnPropertyChanged(nameof(TypeTable));
         }
     }
@@ -121,28 +131,17 @@ public class MainViewModel : INotifyPropertyChanged
         return null;
     }
 
-    public MainViewModel(ObservableCollection<CadInstance> m_InstanceData,
-                         ObservableCollection<CadType> m_TypeData,
-                         ObservableCollection<ViewInstance> m_ViewData,
-                         ObservableCollection<TreeItem> m_TreeItems)
+    public MainViewModel(ObservableCollection<CadInstance> inCadInstances,
+                         ObservableCollection<CadType> inCadTypes,
+                         ObservableCollection<ViewInstance> inViewInstances,
+                         ObservableCollection<TreeItem> inTreeViewItems)
     {
-        // Goes through the setters so PropertyChanged is raised; no listener is attached yet at
-        // this point.
-        InstanceTable = m_InstanceData;
-        TypeTable = m_TypeData;
-        ViewTable = m_ViewData;
-        TreeItems = m_TreeItems;
-
-        // Handlers are attached only to rows present at construction. Rows added later, or a table
-        // replaced through the setter, will not update the "select all" state.
-        foreach (var item in InstanceTable)
-        {
-            item.PropertyChanged += OnInstancePropertyChanged;
-        }
-        foreach (var item in TypeTable)
-        {
-            item.PropertyChanged += OnTypePropertyChanged;
-        }
+        // Goes through the setters so PropertyChanged is raised and the rows are watched; no
+        // listener is attached yet at this point. Rows added to a table later are not watched.
+        InstanceTable = inCadInstances;
+        TypeTable = inCadTypes;
+        ViewTable = inViewInstances;
+        TreeItems = inTreeViewItems;
     }
 
     private void OnInstancePropertyChanged(object sender, PropertyChangedEventArgs args)
