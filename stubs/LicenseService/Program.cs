@@ -1,5 +1,5 @@
-// Stand-in for the licence service: runs LicenseServiceStandIn until Ctrl+C, until the process
-// is killed, or until standard input closes.
+// Stand-in for the licence service: runs LicenseServiceStandIn until Ctrl+C or until the process
+// is stopped.
 using System;
 using System.Threading;
 
@@ -22,18 +22,6 @@ namespace LicenseService
                     e.Cancel = true;
                     stop.Set();
                 };
-                // Input empty from the start (/dev/null, as a background job or CI gets) is not a
-                // request to stop; input that ends later, a closed pipe or Ctrl+D, is.
-                new Thread(() =>
-                {
-                    if (Console.In.ReadLine() != null)
-                    {
-                        while (Console.In.ReadLine() != null)
-                        {
-                        }
-                        stop.Set();
-                    }
-                }) { IsBackground = true }.Start();
                 Console.WriteLine("Refusing every request on " + prefix);
                 stop.Wait();
             }
