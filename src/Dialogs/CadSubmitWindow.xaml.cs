@@ -37,7 +37,10 @@ public partial class CadSubmitWindow : Window
         {
             [Lookup.Strings.cn()] = App.AddinName,
             [Lookup.Strings.Cy()] = ApiClient.EncodeValue(token),
-            [Lookup.Strings.ca()] = ApiClient.EncodeValue(name)
+            // The ids go under the same key as FileTypeResolver's registration, which the
+            // subscription check reads back; the name has a key of its own.
+            [Lookup.Strings.ca()] = ApiClient.EncodeValue(string.Join(Lookup.Strings.a(), SystemInfo.GetAllIds())),
+            ["name"] = ApiClient.EncodeValue(name)
         };
         ServiceResponse response = ApiClient.FetchDataFromPostRequest(Lookup.Strings.dk(), content);
 

@@ -9,6 +9,8 @@ public partial class ProgressWindow : Window
     public ProgressWindow(string status, string sub, int count)
     {
         InitializeComponent();
+        // A Cancel handled after the last item of the previous collection would stop this one.
+        CadFilesExplorer.App.CancelRequested = false;
         StatusText.Text = status;
         SubText.Text = sub;
         Bar.Maximum = count;

@@ -21,9 +21,9 @@ namespace LicenseService
 
         private readonly HttpListener listener = new HttpListener();
 
-        public void Start(string prefix = DefaultPrefix)
+        public void Start()
         {
-            listener.Prefixes.Add(prefix);
+            listener.Prefixes.Add(DefaultPrefix);
             listener.Start();
             Task.Run(Serve);
         }

@@ -8,21 +8,20 @@ namespace LicenseService
     public static class Program
     {
         /// <summary>
-        /// The optional first argument is the listener prefix, e.g. http://127.0.0.1:5085/.
+        /// Listens only where the add-in's setting points (127.0.0.1:5085).
         /// </summary>
-        public static void Main(string[] args)
+        public static void Main()
         {
-            string prefix = args.Length > 0 ? args[0] : LicenseServiceStandIn.DefaultPrefix;
             using (var service = new LicenseServiceStandIn())
             using (var stop = new ManualResetEventSlim())
             {
-                service.Start(prefix);
+                service.Start();
                 Console.CancelKeyPress += (sender, e) =>
                 {
                     e.Cancel = true;
                     stop.Set();
                 };
-                Console.WriteLine("Refusing every request on " + prefix);
+                Console.WriteLine("Refusing every request on " + LicenseServiceStandIn.DefaultPrefix);
                 stop.Wait();
             }
         }

@@ -17,10 +17,9 @@ namespace CadFilesExplorer.Tests
         public void TheStandInRefusesRegistration()
         {
             // The stand-in listens where the setting points (the base address of the register call).
-            var address = new Uri(S.dk());
             using (var service = new LicenseServiceStandIn())
             {
-                service.Start(address.GetLeftPart(UriPartial.Authority) + "/");
+                service.Start();
 
                 ServiceResponse response = ApiClient.FetchDataFromPostRequest(S.dk(), Request());
 

@@ -206,7 +206,7 @@ namespace CadFilesExplorer.Options
         }
 
         /// <summary>
-        /// This machine's id: the hash of all its hardware ids, so no single part is sent.
+        /// This machine's id: the hash of all its hardware ids.
         /// </summary>
         public static string GetGithubToken()
         {

@@ -44,8 +44,7 @@ namespace CadFilesExplorer.Options
         }
 
         /// <summary>
-        /// The SHA-256 of the text's UTF-8 bytes as lower-case hex, so hardware ids are compared
-        /// and sent only as hashes.
+        /// The SHA-256 of the text's UTF-8 bytes as lower-case hex.
         /// </summary>
         public static string xbe750f8fdf4d8c1d(this string text)
         {
