@@ -6,9 +6,7 @@ namespace Autodesk.Revit.Attributes
 {
     public enum TransactionMode
     {
-        Automatic,
         Manual,
-        ReadOnly,
     }
 
     // Tells the host whether it opens a transaction around a command.
@@ -17,10 +15,7 @@ namespace Autodesk.Revit.Attributes
     {
         public TransactionAttribute(TransactionMode mode)
         {
-            Mode = mode;
         }
-
-        public TransactionMode Mode { get; }
     }
 }
 

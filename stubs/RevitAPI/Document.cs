@@ -16,11 +16,6 @@ namespace Autodesk.Revit.DB
         private readonly SortedDictionary<long, Element> elements = new SortedDictionary<long, Element>();
         private long nextId = 1;
 
-        // A document in an application of its own.
-        public Document(string title) : this(new Application(), title)
-        {
-        }
-
         // A document open in the given application (listed in its Documents).
         public Document(Application application, string title)
         {
@@ -30,10 +25,7 @@ namespace Autodesk.Revit.DB
         }
 
         public string Title { get; private set; }
-        // The file the document was saved to; empty until SaveAs(string, SaveAsOptions).
-        public string PathName { get; private set; } = "";
         public bool IsWorkshared { get; set; }
-        public bool IsFamilyDocument { get; set; }
         public Application Application { get; private set; }
         // The view last activated through UIDocument.ActiveView (or on opening).
         public View ActiveView { get; internal set; }
@@ -68,8 +60,6 @@ namespace Autodesk.Revit.DB
 
         // Deletes the element and what depends on it (instances of a type, elements owned by a
         // view, viewports of a view); returns every deleted id. Needs a started transaction.
-        public ICollection<ElementId> Delete(ElementId elementId) => Delete(new List<ElementId> { elementId });
-
         public ICollection<ElementId> Delete(ICollection<ElementId> elementIds)
         {
             if (OpenTransaction == null)
@@ -135,10 +125,8 @@ namespace Autodesk.Revit.DB
             return true;
         }
 
-        public void SaveAs(string filepath) => SaveAs(filepath, new SaveAsOptions());
-
-        // Writes a small file at the path, takes its name as the title and its full path as
-        // PathName, and lets the application open the document again by that path.
+        // Writes a small file at the path, takes its name as the title, and lets the application
+        // open the document again by that path.
         public void SaveAs(string filepath, SaveAsOptions options)
         {
             string fullPath = Path.GetFullPath(filepath);
@@ -147,7 +135,6 @@ namespace Autodesk.Revit.DB
                 throw new InvalidOperationException($"The file '{fullPath}' already exists.");
             }
             File.WriteAllText(fullPath, "Stand-in document saved as " + Path.GetFileName(fullPath) + Environment.NewLine);
-            PathName = fullPath;
             Title = Path.GetFileNameWithoutExtension(fullPath);
             Application.SavedDocuments[fullPath] = this;
         }
@@ -231,7 +218,6 @@ namespace Autodesk.Revit.DB
         Started,
         RolledBack,
         Committed,
-        Error,
     }
 
     // Records the elements added, deleted and modified while started. Commit raises the
@@ -253,9 +239,6 @@ namespace Autodesk.Revit.DB
         internal HashSet<ElementId> Modified { get; } = new HashSet<ElementId>();
 
         private TransactionStatus Status { get; set; } = TransactionStatus.Uninitialized;
-
-        public string GetName() => name;
-        public TransactionStatus GetStatus() => Status;
 
         public TransactionStatus Start()
         {

@@ -99,9 +99,6 @@ namespace Autodesk.Revit.DB
         Invalid,
         Imported,
         Loaded,
-        NotFound,
-        Unloaded,
-        LocallyUnloaded,
     }
 
     public class ExternalFileReference
@@ -142,25 +139,12 @@ namespace Autodesk.Revit.DB
 
     public class Family : Element
     {
-        private Document familyDocument;
-
         public bool IsEditable { get; set; } = true;
         public bool IsInPlace { get; set; }
 
         // The family's own document, which Document.EditFamily returns (an empty
         // one is made on first edit when none is attached).
-        public Document FamilyDocument
-        {
-            get => familyDocument;
-            set
-            {
-                familyDocument = value;
-                if (value != null)
-                {
-                    value.IsFamilyDocument = true;
-                }
-            }
-        }
+        public Document FamilyDocument { get; set; }
     }
 
     public class Parameter
@@ -180,7 +164,6 @@ namespace Autodesk.Revit.DB
 
     public enum BuiltInParameter
     {
-        INVALID = -1,
         ELEM_TYPE_PARAM,
         SYMBOL_FAMILY_AND_TYPE_NAMES_PARAM,
     }
@@ -212,25 +195,14 @@ namespace Autodesk.Revit.DB
     {
         private readonly Dictionary<string, Category> map = new Dictionary<string, Category>();
 
-        public int Size => map.Count;
-        public bool Contains(string key) => map.ContainsKey(key);
-
         public bool Insert(string key, Category item) => map.TryAdd(key, item);
 
         public IEnumerator<Category> GetEnumerator() => map.Values.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class ElementSet : IEnumerable<Element>
+    public class ElementSet
     {
-        private readonly List<Element> items = new List<Element>();
-
-        public int Size => items.Count;
-
-        public void Insert(Element element) => items.Add(element);
-
-        public IEnumerator<Element> GetEnumerator() => items.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class XYZ

@@ -30,11 +30,9 @@ namespace Autodesk.Revit.DB.Events
 
         public Document GetDocument() => document;
         public ICollection<string> GetTransactionNames() => transactionNames.ToList();
-        public ICollection<ElementId> GetAddedElementIds() => added.ToList();
         public ICollection<ElementId> GetAddedElementIds(ElementFilter filter) => Filter(added, filter);
         // Deleted elements are gone, so these ids take no filter.
         public ICollection<ElementId> GetDeletedElementIds() => deleted.ToList();
-        public ICollection<ElementId> GetModifiedElementIds() => modified.ToList();
         public ICollection<ElementId> GetModifiedElementIds(ElementFilter filter) => Filter(modified, filter);
 
         private ICollection<ElementId> Filter(List<ElementId> ids, ElementFilter filter) =>
@@ -113,9 +111,6 @@ namespace Autodesk.Revit.ApplicationServices
     public class DocumentSet : IEnumerable<Document>
     {
         private readonly List<Document> documents = new List<Document>();
-
-        public int Size => documents.Count;
-        public bool Contains(Document document) => documents.Contains(document);
 
         internal void Add(Document document)
         {

@@ -15,62 +15,45 @@ namespace Autodesk.Revit.UI
         }
 
         public string Name { get; }
-        public string Text { get; set; }
     }
 
     public class PushButtonData : RibbonItemData
     {
         public PushButtonData(string name, string text, string assemblyName, string className) : base(name)
         {
-            Text = text;
-            AssemblyName = assemblyName;
-            ClassName = className;
         }
-
-        public string AssemblyName { get; set; }
-        public string ClassName { get; set; }
     }
 
     public enum ContextualHelpType
     {
         Url,
-        ChmFile,
-        ContextId,
     }
 
     public class ContextualHelp
     {
         public ContextualHelp(ContextualHelpType helpType, string helpPath)
         {
-            HelpType = helpType;
-            HelpPath = helpPath;
         }
-
-        public ContextualHelpType HelpType { get; }
-        public string HelpPath { get; }
     }
 
     public class RibbonItem
     {
-        private ContextualHelp contextualHelp;
-
-        internal RibbonItem(string name, string itemText)
+        internal RibbonItem(string name)
         {
             Name = name;
-            ItemText = itemText;
         }
 
         public string Name { get; }
-        public string ItemText { get; set; }
         public string ToolTip { get; set; }
 
-        public void SetContextualHelp(ContextualHelp help) => contextualHelp = help;
-        public ContextualHelp GetContextualHelp() => contextualHelp;
+        public void SetContextualHelp(ContextualHelp help)
+        {
+        }
     }
 
     public class RibbonButton : RibbonItem
     {
-        internal RibbonButton(string name, string itemText) : base(name, itemText)
+        internal RibbonButton(string name) : base(name)
         {
         }
 
@@ -80,14 +63,9 @@ namespace Autodesk.Revit.UI
 
     public class PushButton : RibbonButton
     {
-        internal PushButton(PushButtonData data) : base(data.Name, data.Text)
+        internal PushButton(PushButtonData data) : base(data.Name)
         {
-            AssemblyName = data.AssemblyName;
-            ClassName = data.ClassName;
         }
-
-        public string AssemblyName { get; }
-        public string ClassName { get; }
     }
 
     public class RibbonPanel
@@ -116,7 +94,5 @@ namespace Autodesk.Revit.UI
             items.Add(button);
             return button;
         }
-
-        public IList<RibbonItem> GetItems() => items.ToList();
     }
 }

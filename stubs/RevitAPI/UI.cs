@@ -14,7 +14,6 @@ namespace Autodesk.Revit.UI
     {
         Succeeded,
         Failed,
-        Cancelled,
     }
 
     public interface IExternalApplication
@@ -142,8 +141,6 @@ namespace Autodesk.Revit.UI
         // The application that made this document active (null until then).
         public UIApplication Application { get; internal set; }
         public global::Autodesk.Revit.UI.Selection.Selection Selection { get; } = new global::Autodesk.Revit.UI.Selection.Selection();
-        // The ids passed to the last ShowElements call.
-        public IList<ElementId> ShownElementIds { get; private set; } = new List<ElementId>();
 
         // Setting it activates the view (and this document) and raises ViewActivated.
         public View ActiveView
@@ -161,15 +158,12 @@ namespace Autodesk.Revit.UI
             }
         }
 
-        public void ShowElements(ElementId elementId) => ShowElements(new List<ElementId> { elementId });
-
         public void ShowElements(ICollection<ElementId> elementIds)
         {
             if (elementIds.Any(id => Document.GetElement(id) == null))
             {
                 throw new ArgumentException("An element to show is not in the document.", nameof(elementIds));
             }
-            ShownElementIds = elementIds.ToList();
         }
     }
 
@@ -186,9 +180,7 @@ namespace Autodesk.Revit.UI
     public enum ExternalEventRequest
     {
         Accepted,
-        Pending,
         Denied,
-        TimedOut,
     }
 
     // Revit runs a raised event's handler when it is next idle; here Raise runs it at once with
@@ -219,12 +211,6 @@ namespace Autodesk.Revit.UI
 
     public enum TaskDialogResult
     {
-        None,
-        Ok,
-        Cancel,
-        Retry,
-        Yes,
-        No,
         Close,
     }
 
@@ -244,9 +230,8 @@ namespace Autodesk.Revit.UI.Selection
 {
     public class Selection
     {
-        private List<ElementId> elementIds = new List<ElementId>();
-
-        public ICollection<ElementId> GetElementIds() => elementIds.ToList();
-        public void SetElementIds(ICollection<ElementId> elementIds) => this.elementIds = elementIds.ToList();
+        public void SetElementIds(ICollection<ElementId> elementIds)
+        {
+        }
     }
 }
