@@ -260,8 +260,8 @@ namespace CadFilesExplorer
             }
             ProgressDialog = new ProgressWindow(StatusMessage, Sub, CurrentCADCount);
             ApiClient.ShowOwnedWindow(ProgressDialog, MainWindowHandle, true);
-            // Owner view ids are rebuilt on each collection; instances whose OwnerViewId is -1
-            // have no owner view and are left out.
+            // Owner view ids are rebuilt on each collection, and from the cached list when one is
+            // shown instead; instances whose OwnerViewId is -1 have no owner view and are left out.
             OwnerViewIds.Clear();
             // As with types, cancelling leaves a partial instance list that is still cached and
             // returned.
@@ -359,6 +359,7 @@ namespace CadFilesExplorer
                     // stands for that.
                     InstanceTable = DocumentInstancesCache[ActiveDocumentTitle];
                     TypeTable = DocumentTypesCache[ActiveDocumentTitle];
+                    OwnerViewIds = InstanceTable.Select(r => r.ViewId).Where(r => r != -1).ToList();
                 }
                 // FilterHintShown is never set to true in this file, so the hint is posted on
                 // every open of the window; DocumentEventHook subscribes the handlers once however
@@ -472,9 +473,8 @@ namespace CadFilesExplorer
                     if (TypeChanges.Count > 0)
                     {
                         List<int> IDs = TypeChanges.Select(r => ElementIdExtensions.ToInt(r)).ToList();
-                        // OwnerViewIds holds owner views from the most recent instance collection
-                        // only, whichever document that was, so this comparison reflects that last
-                        // run.
+                        // OwnerViewIds holds the owner views of the instances listed for the active
+                        // document, whether collected or taken from the cache.
                         if (IDs.Intersect(OwnerViewIds).Any())
                         {
                             TypeResult = true;
@@ -615,12 +615,14 @@ namespace CadFilesExplorer
                     MainViewModel TableModel = ExplorerWindow.ViewModel;
                     int TableCount = 0;
                     // Cached lists for the new document are reused only when it is not flagged for
-                    // refresh. This indexer assumes a flag exists whenever the cache has the
-                    // title, which holds because both collection paths set it.
-                    if (DocumentInstancesCache.ContainsKey(DocNew.Title) && !DocumentRefreshLookup[DocNew.Title])
+                    // refresh. The flag is read once, before collecting the instances clears it, so
+                    // a flagged document gets fresh types as well.
+                    bool RefreshFlagged = DocumentRefreshLookup.TryGetValue(DocNew.Title, out bool Flagged) && Flagged;
+                    if (DocumentInstancesCache.ContainsKey(DocNew.Title) && !RefreshFlagged)
                     {
                         TableModel.InstanceTable = DocumentInstancesCache[DocNew.Title];
                         TableCount = DocumentInstancesCache[DocNew.Title].Count;
+                        OwnerViewIds = TableModel.InstanceTable.Select(r => r.ViewId).Where(r => r != -1).ToList();
                     }
                     else
                     {
@@ -633,7 +635,7 @@ namespace CadFilesExplorer
                         TableCount = CadTable.Count;
                     }
                     int TableCountTwo = 0;
-                    if (DocumentTypesCache.ContainsKey(DocNew.Title) && !DocumentRefreshLookup[DocNew.Title])
+                    if (DocumentTypesCache.ContainsKey(DocNew.Title) && !RefreshFlagged)
                     {
                         TableModel.TypeTable = DocumentTypesCache[DocNew.Title];
                         TableCountTwo = DocumentTypesCache[DocNew.Title].Count;
