@@ -7,7 +7,7 @@ using Xunit;
 namespace CadFilesExplorer.Tests
 {
     /// <summary>
-    /// ImportVisibility.IsImportVisible answers true when the import is HIDDEN in the view.
+    /// ImportVisibility.IsImportHidden answers true when the import is hidden in the view.
     /// Each case places one import in the plan at (0, 0)-(10, 10), then changes one thing.
     /// </summary>
     public class ImportVisibilityTests
@@ -41,7 +41,7 @@ namespace CadFilesExplorer.Tests
             ImportInstance instance = model.Place(model.LinkedType, model.Plan);
             Changes[change](model, instance);
 
-            Assert.Equal(hidden, ImportVisibility.IsImportVisible(instance, model.Plan, model.Doc));
+            Assert.Equal(hidden, ImportVisibility.IsImportHidden(instance, model.Plan, model.Doc));
         }
 
         /// <summary>

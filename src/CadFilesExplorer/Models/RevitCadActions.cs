@@ -88,10 +88,9 @@ namespace CadFilesExplorer.Models
                 {
                     continue;
                 }
-                // IsImportVisible returns true when the import is hidden. It also rejects the
-                // views that cannot show an import at all, except a sheet, which shows an
-                // import placed on it.
-                if (!instances.Any(instance => !ImportVisibility.IsImportVisible(instance, view, doc)))
+                // IsImportHidden also rejects the views that cannot show an import at all, except
+                // a sheet, which shows an import placed on it.
+                if (!instances.Any(instance => !ImportVisibility.IsImportHidden(instance, view, doc)))
                 {
                     continue;
                 }

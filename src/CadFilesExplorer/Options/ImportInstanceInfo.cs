@@ -129,9 +129,7 @@ namespace CadFilesExplorer.Options
                         {
                             //https://forums.autodesk.com/t5/revit-api-forum/how-to-find-out-which-insert-is-visible-in-a-given-view/td-p/6180757
 
-                            bool isImportHidden = ImportVisibility.IsImportVisible(importInstance, ownerView, document);
-                            // IsImportVisible returns true when the import is hidden, so true maps
-                            // to the hidden string.
+                            bool isImportHidden = ImportVisibility.IsImportHidden(importInstance, ownerView, document);
                             Visibility = isImportHidden ? Lookup.Strings.DF() : Lookup.Strings.De();
                         }
 

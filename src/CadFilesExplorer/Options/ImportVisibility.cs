@@ -5,12 +5,12 @@ using System.Collections.Generic;
 namespace CadFilesExplorer.Options
 {
     /// <summary>
-    /// Despite its name, IsImportVisible returns true when the import is hidden in the view and
-    /// false when it is shown.
+    /// IsImportHidden returns true when the import is hidden in the view and false when it is
+    /// shown.
     /// </summary>
     class ImportVisibility
     {
-        public static bool IsImportVisible(ImportInstance instance, View view, Document document)
+        public static bool IsImportHidden(ImportInstance instance, View view, Document document)
         {
             // Templates and views without detail level, apart from sheets, are treated as hidden.
             if (view.IsTemplate || (!view.HasDetailLevel()) && view.ViewType != ViewType.DrawingSheet)
