@@ -19,14 +19,14 @@ namespace CadFilesExplorer.Tests
             // The window posts the AppStrings constants, the router compares with the Strings.
             (string Router, string Window)[] actions =
             {
-                (S.bD(), AppStrings.ButtonPanelModifyInstancesElementsPassedToEventHandling),
-                (S.bd(), AppStrings.ButtonPanelRemoveInstancesElementsPassedToEventHandling),
-                (S.bE(), AppStrings.ButtonPanelModifyTypesElementsPassedToEventHandling),
-                (S.be(), AppStrings.BulkModifyInstancesElementsPassedToEventHandling),
-                (S.bF(), AppStrings.ButtonPanelModifyViewsPassedToEventHandling),
-                (S.bf(), AppStrings.ButtonPanelRemoveViewsPassedToEventHandling),
-                (S.bG(), AppStrings.ShowCurrentTreeItemsButton),
-                (S.bg(), AppStrings.ExportFamiliesPassedToEventHandling),
+                (S.bD(), AppStrings.ShowInstanceAction),
+                (S.bd(), AppStrings.DeleteInstanceAction),
+                (S.bE(), AppStrings.DeleteTypesAction),
+                (S.be(), AppStrings.LoadViewsAction),
+                (S.bF(), AppStrings.OpenViewAction),
+                (S.bf(), AppStrings.OpenSheetAction),
+                (S.bG(), AppStrings.ReloadFamiliesAction),
+                (S.bg(), AppStrings.OpenFamilyAction),
             };
             foreach (var (router, window) in actions)
             {

@@ -76,8 +76,8 @@ public partial class MainWindow : Window
         this.router = router;
 
         // Collection view sort direction data strings.
-        InstancesGrid.Items.SortDescriptions.Add(new SortDescription(AppStrings.InstanceVariantViewProp, ListSortDirection.Ascending));
-        TypesGrid.Items.SortDescriptions.Add(new SortDescription(AppStrings.InstanceTableHeaderType, ListSortDirection.Descending));
+        InstancesGrid.Items.SortDescriptions.Add(new SortDescription(AppStrings.InstanceSortProperty, ListSortDirection.Ascending));
+        TypesGrid.Items.SortDescriptions.Add(new SortDescription(AppStrings.TypeSortProperty, ListSortDirection.Descending));
 
         // The handler copies the tab index and the current sort descriptions of both grids into
         // App fields, so the next window built by this class can restore them.
@@ -95,19 +95,19 @@ public partial class MainWindow : Window
         List<string> listOfVisibleButtons = new List<string>();
         switch (ts)
         {
-            case AppStrings.ButtonStackHeaderGroup:
-                listOfVisibleButtons = new List<string> { AppStrings.ButtonPanelModifyTypesElements, AppStrings.TabViewsTitle, 
-                    AppStrings.ButtonPanelModifyTypesElementTypesElementRelations, AppStrings.ButtonPanelModified3 };
+            case AppStrings.InstancesTabHeader:
+                listOfVisibleButtons = new List<string> { AppStrings.ShowInstanceButtonName, AppStrings.DeleteInstanceButtonName, 
+                    AppStrings.LoadViewsButtonName, AppStrings.RefreshTablesButtonName };
                 break;
-            case AppStrings.ImportTableDetailHeaderType:
-                listOfVisibleButtons = new List<string> { AppStrings.ButtonPanelModifyInstancesElements, AppStrings.ButtonPanelModified3 };
+            case AppStrings.TypesTabHeader:
+                listOfVisibleButtons = new List<string> { AppStrings.DeleteTypesButtonName, AppStrings.RefreshTablesButtonName };
                 break;
-            case AppStrings.InstanceTabViewTitle:
-                listOfVisibleButtons = new List<string> { AppStrings.ButtonPanelModifyInstanceViewElementRelations, AppStrings.ButtonPanelModified2 };
+            case AppStrings.ViewsTabHeader:
+                listOfVisibleButtons = new List<string> { AppStrings.OpenViewButtonName, AppStrings.OpenSheetButtonName };
                 break;
-            case AppStrings.TabElementRelationsTitle:
-                listOfVisibleButtons = new List<string> { AppStrings.ButtonElementRelationsToHAPS, AppStrings.ButtonElementRelationsFromHAPS,
-                    AppStrings.ButtonElementRelationsFindParametersToModify};
+            case AppStrings.FamiliesTabHeader:
+                listOfVisibleButtons = new List<string> { AppStrings.ReloadFamiliesButtonName, AppStrings.OpenFamilyButtonName,
+                    AppStrings.ExportTreeButtonName};
                 break;
             default:
                 listOfVisibleButtons = new List<string> {};
@@ -191,7 +191,7 @@ public partial class MainWindow : Window
         }
 
         // Asks for confirmation when the active document exceeds the item limit.
-        if (cadinstance.ParentView.Contains(AppStrings.FamilyProperty))
+        if (cadinstance.ParentView.Contains(AppStrings.AllViewsLabel))
         {
             if (App.ViewCounts.ContainsKey(App.ActiveDocumentTitle))
             {
@@ -212,7 +212,7 @@ public partial class MainWindow : Window
         SelectedInstances.Add(cadinstance);
 
         // Sets the action for the external method call.
-        pendingAction = AppStrings.ButtonPanelModifyInstancesElementsPassedToEventHandling;
+        pendingAction = AppStrings.ShowInstanceAction;
         // Executes the action from the button.
         router.Post(this);
     }
@@ -234,7 +234,7 @@ public partial class MainWindow : Window
         if (SelectedInstances.Count > 0)
         {
             // Sets the action for the external method call.
-            pendingAction = AppStrings.BulkModifyInstancesElementsPassedToEventHandling;
+            pendingAction = AppStrings.LoadViewsAction;
             // Executes the action from the button.
             router.Post(this);
         }
@@ -275,7 +275,7 @@ public partial class MainWindow : Window
         }
 
         // Asks for confirmation on workshared documents.
-        if (cadinstance.ParentView.Contains(AppStrings.FamilyProperty))
+        if (cadinstance.ParentView.Contains(AppStrings.AllViewsLabel))
         {
             if (App.IsWorkshared)
             {
@@ -290,7 +290,7 @@ public partial class MainWindow : Window
         SelectedInstances.Add(cadinstance);
 
         // Sets the action for the external method call.
-        pendingAction = AppStrings.ButtonPanelRemoveInstancesElementsPassedToEventHandling;
+        pendingAction = AppStrings.DeleteInstanceAction;
         // Executes the action from the button.
         router.Post(this);
     }
@@ -315,7 +315,7 @@ public partial class MainWindow : Window
         if (SelectedTypes.Count > 0)
         {
             // Sets the action for the external method call.
-            pendingAction = AppStrings.ButtonPanelModifyTypesElementsPassedToEventHandling;
+            pendingAction = AppStrings.DeleteTypesAction;
             // Executes the action from the button.
             router.Post(this);
         }
@@ -329,13 +329,13 @@ public partial class MainWindow : Window
     private void TrySetCadTypeViewsPanel_Click(object sender, System.Windows.RoutedEventArgs e)
     {
         // Both view buttons share TryModifyViews. Only the action string passed in differs.
-        TryModifyViews(AppStrings.ButtonPanelModifyViewsPassedToEventHandling);
+        TryModifyViews(AppStrings.OpenViewAction);
     }
     #endregion
     #region RemoveViewsPanel_Click.
     private void RemoveViewsPanel_Click(object sender, System.Windows.RoutedEventArgs e)
     {
-        TryModifyViews(AppStrings.ButtonPanelRemoveViewsPassedToEventHandling);
+        TryModifyViews(AppStrings.OpenSheetAction);
     }
     #endregion
     #region TryModifyViews.
@@ -388,15 +388,15 @@ public partial class MainWindow : Window
         {
             switch (rowDef.Name)
             {
-                case AppStrings.TreeElementsRowDefinitionString:
-                    // The tree rows collapse to zero and the views grid takes all remaining space
-                    // before the router runs the show action.
+                case AppStrings.FamiliesHeaderRowName:
+                    // The header and footer rows collapse to zero and the tree takes all remaining
+                    // space before the router rebuilds it.
                     rowDef.Height = new GridLength(0, GridUnitType.Pixel);
                     break;
-                case AppStrings.ViewsDataGridRowDefinitionString:
+                case AppStrings.FamiliesTreeRowName:
                     rowDef.Height = new GridLength(1, GridUnitType.Star);
                     break;
-                case AppStrings.SelectButtonRowDefinitionString:
+                case AppStrings.FamiliesFooterRowName:
                     rowDef.Height = new GridLength(0, GridUnitType.Pixel);
                     break;
                 default:
@@ -405,7 +405,7 @@ public partial class MainWindow : Window
         }
         
         // Sets the action string.
-        pendingAction = AppStrings.ShowCurrentTreeItemsButton;
+        pendingAction = AppStrings.ReloadFamiliesAction;
         
         // Executes the action from the button.
         router.Post(this);
@@ -422,8 +422,8 @@ public partial class MainWindow : Window
         if (ViewsGrid.Items.Count < 1)
         {
             string tag = App.HasPendingChanges ?
-                AppStrings.SearchViewsRowDefinitionString :
-                AppStrings.NoViewsRowDefinitionString;
+                AppStrings.SearchViewsRowName :
+                AppStrings.NoViewsRowName;
 
             foreach (RowDefinition rowDef in parentGrid.RowDefinitions)
             {
@@ -438,10 +438,10 @@ public partial class MainWindow : Window
             foreach (RowDefinition rowDef in parentGrid.RowDefinitions)
             {
                 string rowDefName = rowDef.Name;
-                if (rowDefName == AppStrings.InstanceVariantViewProp) rowDef.Height = new GridLength(50, GridUnitType.Pixel);
-                if (rowDefName == AppStrings.ViewsDataGridContentRowString) rowDef.Height = new GridLength(1, GridUnitType.Star);
-                if (rowDefName == AppStrings.NoViewsRowDefinitionString) rowDef.Height = new GridLength(0, GridUnitType.Pixel);
-                if (rowDefName == AppStrings.SearchViewsRowDefinitionString) rowDef.Height = new GridLength(0, GridUnitType.Pixel);
+                if (rowDefName == AppStrings.InstanceSortProperty) rowDef.Height = new GridLength(50, GridUnitType.Pixel);
+                if (rowDefName == AppStrings.ViewsGridRowName) rowDef.Height = new GridLength(1, GridUnitType.Star);
+                if (rowDefName == AppStrings.NoViewsRowName) rowDef.Height = new GridLength(0, GridUnitType.Pixel);
+                if (rowDefName == AppStrings.SearchViewsRowName) rowDef.Height = new GridLength(0, GridUnitType.Pixel);
             }
 
             // Refresh re-applies sorting and filtering to the items now that the grid's row is
@@ -462,9 +462,9 @@ public partial class MainWindow : Window
             foreach (RowDefinition rowDef in parentGrid.RowDefinitions)
             {
                 string rowDefName = rowDef.Name;
-                if (rowDefName == AppStrings.TreeElementsRowDefinitionString) rowDef.Height = new GridLength(0, GridUnitType.Pixel);
-                if (rowDefName == AppStrings.ViewsDataGridRowDefinitionString) rowDef.Height = new GridLength(0, GridUnitType.Pixel);
-                if (rowDefName == AppStrings.SelectButtonRowDefinitionString) rowDef.Height = new GridLength(1, GridUnitType.Star);
+                if (rowDefName == AppStrings.FamiliesHeaderRowName) rowDef.Height = new GridLength(0, GridUnitType.Pixel);
+                if (rowDefName == AppStrings.FamiliesTreeRowName) rowDef.Height = new GridLength(0, GridUnitType.Pixel);
+                if (rowDefName == AppStrings.FamiliesFooterRowName) rowDef.Height = new GridLength(1, GridUnitType.Star);
             }
         }
         else
@@ -476,9 +476,9 @@ public partial class MainWindow : Window
             foreach (RowDefinition rowDef in parentGrid.RowDefinitions)
             {
                 string rowDefName = rowDef.Name;
-                if (rowDefName == AppStrings.TreeElementsRowDefinitionString) rowDef.Height = new GridLength(50, GridUnitType.Pixel);
-                if (rowDefName == AppStrings.ViewsDataGridRowDefinitionString) rowDef.Height = new GridLength(1, GridUnitType.Star);
-                if (rowDefName == AppStrings.SelectButtonRowDefinitionString) rowDef.Height = new GridLength(0, GridUnitType.Pixel);
+                if (rowDefName == AppStrings.FamiliesHeaderRowName) rowDef.Height = new GridLength(50, GridUnitType.Pixel);
+                if (rowDefName == AppStrings.FamiliesTreeRowName) rowDef.Height = new GridLength(1, GridUnitType.Star);
+                if (rowDefName == AppStrings.FamiliesFooterRowName) rowDef.Height = new GridLength(0, GridUnitType.Pixel);
             }
         }
     }
@@ -544,7 +544,7 @@ public partial class MainWindow : Window
         else if (treeItemType == TreeItemType.RootFamily)
         {
             // Sets the action for the external method call.
-            pendingAction = AppStrings.ExportFamiliesPassedToEventHandling;
+            pendingAction = AppStrings.OpenFamilyAction;
             // Executes the action from the button.
             router.Post(this);
         }
@@ -601,7 +601,7 @@ public partial class MainWindow : Window
     {
         string path;
         SaveFileDialog sfd = new SaveFileDialog();
-        sfd.FileName = AppStrings.Model_MD5_FileName;
+        sfd.FileName = AppStrings.FamiliesTreeFileName;
         sfd.Filter = AppStrings.XmlFileDialog;
         
         //Show the dialog and save results.

@@ -8,49 +8,49 @@ namespace CadFilesExplorer.Statics
     {
         // Tab headers; they must equal the headers in UserInterface.xaml, which
         // SetButtonVisibilities compares with the selected tab's header.
-        public const string ButtonStackHeaderGroup = "Instances";
-        public const string ImportTableDetailHeaderType = "Types";
-        public const string InstanceTabViewTitle = "Views";
-        public const string TabElementRelationsTitle = "Families";
+        public const string InstancesTabHeader = "Instances";
+        public const string TypesTabHeader = "Types";
+        public const string ViewsTabHeader = "Views";
+        public const string FamiliesTabHeader = "Families";
 
         // Names (x:Name) of the buttons in ButtonPanel that each tab shows.
-        public const string ButtonPanelModifyTypesElements = "OpenInstanceButton";
-        public const string TabViewsTitle = "RemoveInstanceButton";
-        public const string ButtonPanelModifyTypesElementTypesElementRelations = "AddInstancesButton";
-        public const string ButtonPanelModifyInstancesElements = "AddTypesButton";
-        public const string ButtonPanelModifyInstanceViewElementRelations = "AddViewButton";
-        public const string ButtonPanelModified2 = "RemoveViewButton";
-        public const string ButtonElementRelationsToHAPS = "ShowRootButton";
-        public const string ButtonElementRelationsFromHAPS = "RefreshButton";
-        public const string ButtonElementRelationsFindParametersToModify = "ExportListButton";
+        public const string ShowInstanceButtonName = "ShowInstanceButton";
+        public const string DeleteInstanceButtonName = "DeleteInstanceButton";
+        public const string LoadViewsButtonName = "LoadViewsButton";
+        public const string DeleteTypesButtonName = "DeleteTypesButton";
+        public const string OpenViewButtonName = "OpenViewButton";
+        public const string OpenSheetButtonName = "OpenSheetButton";
+        public const string ReloadFamiliesButtonName = "ReloadFamiliesButton";
+        public const string OpenFamilyButtonName = "OpenFamilyButton";
+        public const string ExportTreeButtonName = "ExportTreeButton";
         // No button carries this name: no handler reads both the Instances and the Types grid.
-        public const string ButtonPanelModified3 = "RefreshTablesButton";
+        public const string RefreshTablesButtonName = "RefreshTablesButton";
 
         // Names of the grid rows that the view and tree handlers resize.
-        public const string TreeElementsRowDefinitionString = "ViewsHeaderRow";
-        public const string ViewsDataGridRowDefinitionString = "ViewsContentRow";
-        public const string SelectButtonRowDefinitionString = "ViewsFooterRow";
-        public const string ViewsDataGridContentRowString = "TypesHeaderRow";
-        public const string NoViewsRowDefinitionString = "TypesContentRow";
-        public const string SearchViewsRowDefinitionString = "SearchViewsRow";
+        public const string FamiliesHeaderRowName = "FamiliesHeaderRow";
+        public const string FamiliesTreeRowName = "FamiliesTreeRow";
+        public const string FamiliesFooterRowName = "FamiliesFooterRow";
+        public const string ViewsGridRowName = "ViewsGridRow";
+        public const string NoViewsRowName = "NoViewsRow";
+        public const string SearchViewsRowName = "SearchViewsRow";
 
         // Sort properties of CadInstance and CadType.
-        public const string InstanceVariantViewProp = "ParentView";
-        public const string InstanceTableHeaderType = "InstanceCount";
+        public const string InstanceSortProperty = "ParentView";
+        public const string TypeSortProperty = "InstanceCount";
 
         // Actions posted to CommandRouter; each must equal the string the router compares it with
         // (Lookup.Strings bD, bd, bE, be, bF, bf, bG and bg).
-        public const string ButtonPanelModifyInstancesElementsPassedToEventHandling = "ShowInstance";
-        public const string ButtonPanelRemoveInstancesElementsPassedToEventHandling = "DeleteInstance";
-        public const string ButtonPanelModifyTypesElementsPassedToEventHandling = "DeleteTypes";
-        public const string BulkModifyInstancesElementsPassedToEventHandling = "LoadViews";
-        public const string ButtonPanelModifyViewsPassedToEventHandling = "OpenView";
-        public const string ButtonPanelRemoveViewsPassedToEventHandling = "OpenSheet";
-        public const string ShowCurrentTreeItemsButton = "ReloadFamilies";
-        public const string ExportFamiliesPassedToEventHandling = "OpenFamily";
+        public const string ShowInstanceAction = "ShowInstance";
+        public const string DeleteInstanceAction = "DeleteInstance";
+        public const string DeleteTypesAction = "DeleteTypes";
+        public const string LoadViewsAction = "LoadViews";
+        public const string OpenViewAction = "OpenView";
+        public const string OpenSheetAction = "OpenSheet";
+        public const string ReloadFamiliesAction = "ReloadFamilies";
+        public const string OpenFamilyAction = "OpenFamily";
 
         // Part of both "all views" labels of an instance's owner view (Lookup.Strings DG and Dg).
-        public const string FamilyProperty = "All views";
+        public const string AllViewsLabel = "All views";
 
         // Links opened from the window.
         public const string LinkToDonationPageText = "https://donate.example/";
@@ -58,7 +58,7 @@ namespace CadFilesExplorer.Statics
         public const string LinkToSupportPageText = "https://support.example/";
 
         // Export of the families tree.
-        public const string Model_MD5_FileName = "FamiliesTree.xml";
+        public const string FamiliesTreeFileName = "FamiliesTree.xml";
         public const string XmlFileDialog = "XML files (*.xml)|*.xml";
 
         public const string emptyString = "";
