@@ -185,7 +185,7 @@ namespace CadFilesExplorer
             {
                 // An update reads ExplorerWindow's checkbox, so IsUpdate must be true only while
                 // the window exists.
-                if (ExplorerWindow.TargetCheckBox.IsChecked == true)
+                if (ExplorerWindow.ViewChangesCheckBox.IsChecked == true)
                 {
                     StatusMessage += Lookup.Strings.CheckUpdateScreen();
                 }
@@ -249,7 +249,7 @@ namespace CadFilesExplorer
             string StatusMessage = Lookup.Strings.CheckUpdateInstances();
             if (IsUpdate)
             {
-                if (ExplorerWindow.TargetCheckBox.IsChecked == true)
+                if (ExplorerWindow.ViewChangesCheckBox.IsChecked == true)
                 {
                     StatusMessage += Lookup.Strings.CheckUpdateScreen();
                 }
@@ -408,9 +408,9 @@ namespace CadFilesExplorer
             List<string> RevitModified = RevitWatcher.GetTransactionNames().ToList<string>();
             bool TypeResult = false;
             // The instance and type checks run when no window is open, so the document can be
-            // marked for refresh, or when the window's ToggleCheckBox is ticked; with it unticked,
+            // marked for refresh, or when the window's RefreshCheckBox is ticked; with it unticked,
             // instance and type edits are ignored.
-            if (ExplorerWindow == null || (ExplorerWindow != null && ExplorerWindow.ToggleCheckBox.IsChecked == true))
+            if (ExplorerWindow == null || (ExplorerWindow != null && ExplorerWindow.RefreshCheckBox.IsChecked == true))
             {
                 if (ApiClient.ContainsAny(RevitModified, InstancePropertyNames))
                 {
@@ -459,9 +459,9 @@ namespace CadFilesExplorer
                     }
                 }
             }
-            // View changes count only when no window is open or TargetCheckBox is ticked, and only
+            // View changes count only when no window is open or ViewChangesCheckBox is ticked, and only
             // if a modified view is an owner view of a listed instance.
-            if (ExplorerWindow == null || (ExplorerWindow != null && ExplorerWindow.TargetCheckBox.IsChecked == true))
+            if (ExplorerWindow == null || (ExplorerWindow != null && ExplorerWindow.ViewChangesCheckBox.IsChecked == true))
             {
                 /*Check the view changes that touch the owner views of the instances*/
                 if (ApiClient.ContainsAny(RevitModified, ViewPropertyNames) ||
@@ -608,7 +608,7 @@ namespace CadFilesExplorer
             /*New documents swapped, refresh the tables if applicable*/
             if (!DocOld.Equals(DocNew))
             {
-                if (ExplorerWindow.ToggleCheckBox.IsChecked == true)//Refresh
+                if (ExplorerWindow.RefreshCheckBox.IsChecked == true)//Refresh
                 {
                     ActiveDocumentTitle = DocNew.Title;
                     IsWorkshared = DocNew.IsWorkshared;

@@ -39,7 +39,7 @@ public partial class MainWindow : Window
     public System.Collections.Generic.List<ViewInstance> SelectedViews = new System.Collections.Generic.List<ViewInstance>();
     public string pendingAction = AppStrings.emptyString;
     /// <summary>
-    /// -1 means no root family has been picked yet. PopulateElementRelationsHierarchy sets this
+    /// -1 means no root family has been picked yet. ItemTree_SelectedItemChanged sets this
     /// field and the two names only when a RootFamily node is selected.
     /// </summary>
     public int selectedId = -1;
@@ -145,8 +145,8 @@ public partial class MainWindow : Window
     }
     #endregion
 
-    #region TabControlSelectionChanged.
-    private void TabControlID_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+    #region MainTabs_SelectionChanged.
+    private void MainTabs_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
     {
         // The IsLoaded check skips selection changes raised while the window is still being built.
         // Window_Loaded sets the buttons once loading is done. The Source check ignores
@@ -160,8 +160,8 @@ public partial class MainWindow : Window
     #endregion
     
     // Import instances tab controls.
-    #region ImportInstanceDataGrid_SelectionChanged.
-    private void TrySetCadInstance_Click(object sender, System.Windows.RoutedEventArgs e)
+    #region ShowInstance_Click.
+    private void ShowInstance_Click(object sender, System.Windows.RoutedEventArgs e)
     {
         // Prompts on 0 selected in grid.
         int indexCount = InstancesGrid.SelectedItems.Count;
@@ -218,8 +218,8 @@ public partial class MainWindow : Window
     }
     #endregion
 
-    #region BulkModifyInstances_Click.
-    private void SelectForBulkModifyInstances_Click(object sender, System.Windows.RoutedEventArgs e)
+    #region LoadViews_Click.
+    private void LoadViews_Click(object sender, System.Windows.RoutedEventArgs e)
     {
         // Each item is cast with as. An item that is not a CadInstance is added as null and still
         // counts toward the non-empty check below.
@@ -245,12 +245,12 @@ public partial class MainWindow : Window
     }
     #endregion
 
-    #region RemoveCadInstance_Click.
-    private void RemoveCadInstance_Click(object sender, System.Windows.RoutedEventArgs e)
+    #region DeleteInstance_Click.
+    private void DeleteInstance_Click(object sender, System.Windows.RoutedEventArgs e)
     {
         int indexCount = InstancesGrid.SelectedItems.Count;
 
-        // This uses the same single-selection rule as TrySetCadInstance_Click, but reports an
+        // This uses the same single-selection rule as ShowInstance_Click, but reports an
         // empty selection with a different message.
         CadInstance cadinstance;
 
@@ -298,8 +298,8 @@ public partial class MainWindow : Window
     // Import instances tab controls.
 
     // Import types tab controls.
-    #region TrySetCadType_Click.
-    private void TrySetCadType_Click(object sender, System.Windows.RoutedEventArgs e)
+    #region DeleteTypes_Click.
+    private void DeleteTypes_Click(object sender, System.Windows.RoutedEventArgs e)
     {
         // This accepts any number of types, including one. An empty selection reuses the empty
         // bulk-instance message.
@@ -325,25 +325,25 @@ public partial class MainWindow : Window
         }
     }
     #endregion
-    #region TrySetCadTypeViewsPanel_Click.
-    private void TrySetCadTypeViewsPanel_Click(object sender, System.Windows.RoutedEventArgs e)
+    #region OpenView_Click.
+    private void OpenView_Click(object sender, System.Windows.RoutedEventArgs e)
     {
-        // Both view buttons share TryModifyViews. Only the action string passed in differs.
-        TryModifyViews(AppStrings.OpenViewAction);
+        // Both view buttons share PostSelectedView. Only the action string passed in differs.
+        PostSelectedView(AppStrings.OpenViewAction);
     }
     #endregion
-    #region RemoveViewsPanel_Click.
-    private void RemoveViewsPanel_Click(object sender, System.Windows.RoutedEventArgs e)
+    #region OpenSheet_Click.
+    private void OpenSheet_Click(object sender, System.Windows.RoutedEventArgs e)
     {
-        TryModifyViews(AppStrings.OpenSheetAction);
+        PostSelectedView(AppStrings.OpenSheetAction);
     }
     #endregion
-    #region TryModifyViews.
+    #region PostSelectedView.
     /// <summary>
     /// Exactly one selected view is required. The count checks return before SelectedItem is cast,
     /// so the cast always sees a single item.
     /// </summary>
-    private void TryModifyViews(string buttonNameString)
+    private void PostSelectedView(string action)
     {
         // Pre-selected views.
         int indexCount = ViewsGrid.SelectedItems.Count;
@@ -370,15 +370,15 @@ public partial class MainWindow : Window
         SelectedViews.Add(vi);
 
         // Sets the action for the external method call.
-        pendingAction = buttonNameString;
+        pendingAction = action;
         // Executes the action from the button.
         router.Post(this);
     }
     #endregion
 
     // Current treeviewitems related elements (views and elements).
-    #region ShowCurrentTreeItemsButton_Click.
-    private void ShowCurrentTreeItemsButton_Click(object sender, System.Windows.RoutedEventArgs e)
+    #region ReloadFamilies_Click.
+    private void ReloadFamilies_Click(object sender, System.Windows.RoutedEventArgs e)
     {
         // Sets the grid view sizes.
         List<RowDefinition> rowDefCollections = ViewsPanel.RowDefinitions.OfType<RowDefinition>().ToList();
@@ -509,8 +509,8 @@ public partial class MainWindow : Window
     #endregion
 
     // Element relations tab controls.
-    #region PopulateElementRelationsHierarchy.
-    private void PopulateElementRelationsHierarchy(object sender, RoutedPropertyChangedEventArgs<object> e)
+    #region ItemTree_SelectedItemChanged.
+    private void ItemTree_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
     {
         // In debug mode, tree selection leaves treeItemType and the selected id and names
         // untouched.
@@ -535,8 +535,8 @@ public partial class MainWindow : Window
         }
     }
     #endregion
-    #region ExportAllOffFamilies_Click.
-    private void ExportAllFamiliesOnProject_Click(object sender, System.Windows.RoutedEventArgs e)
+    #region OpenFamily_Click.
+    private void OpenFamily_Click(object sender, System.Windows.RoutedEventArgs e)
     {
         // Prompts when the tree holds no items.
         if (ItemTree.Items.Count == 0) 
@@ -553,27 +553,27 @@ public partial class MainWindow : Window
     }
     #endregion
 
-    #region TreeViewItemBringIntoView.
-    private void ButtonCheckedWhenScrollingIntoViewAfterSearch(object sender, RoutedEventArgs e)
+    #region RefreshCheckBox_Unchecked.
+    private void RefreshCheckBox_Unchecked(object sender, RoutedEventArgs e)
     {
-        // The target box is always unchecked. It is disabled only after load, so an Unchecked
+        // The view-changes box is always unchecked. It is disabled only after load, so an Unchecked
         // event raised during construction still leaves it enabled.
-        TargetCheckBox.IsChecked = false;
+        ViewChangesCheckBox.IsChecked = false;
         if (IsLoaded)
         {
-            TargetCheckBox.IsEnabled = false;
+            ViewChangesCheckBox.IsEnabled = false;
         }
     }
     #endregion
     
-    #region IconController.
-    private void ButtonCheckedSettingEnableButton(object sender, RoutedEventArgs e)
+    #region RefreshCheckBox_Checked.
+    private void RefreshCheckBox_Checked(object sender, RoutedEventArgs e)
     {
         // The IsLoaded check keeps Checked events raised while the XAML loads from enabling the
-        // target box early.
+        // view-changes box early.
         if (IsLoaded)
         {
-            TargetCheckBox.IsEnabled = true;
+            ViewChangesCheckBox.IsEnabled = true;
         }
     }
     #endregion
@@ -590,14 +590,14 @@ public partial class MainWindow : Window
     }
     #endregion
 
-    #region MakeDonationWithThanks.
-    private void DonationWithThanks(object sender, MouseButtonEventArgs e)
+    #region OpenDonationLink and ExportTree_Click.
+    private void OpenDonationLink(object sender, MouseButtonEventArgs e)
     {        
         // Opens the link.
         FileUtils.OpenFile(AppStrings.LinkToDonationPageText);
     }
 
-    private void ModelMD5SaveButton_Click(object sender, RoutedEventArgs e)
+    private void ExportTree_Click(object sender, RoutedEventArgs e)
     {
         string path;
         SaveFileDialog sfd = new SaveFileDialog();
@@ -629,15 +629,15 @@ public partial class MainWindow : Window
         FileUtils.OpenFile(e.Uri.ToString());
     }
     #endregion
-    #region OpenUrlWithLargeTabContextGitHub.
-    private void OpenUrlWithLargeTabContextGitHub_Warning(object sender, MouseButtonEventArgs e)
+    #region OpenWebsiteLink.
+    private void OpenWebsiteLink(object sender, MouseButtonEventArgs e)
     {
         // Opens the link.
         FileUtils.OpenFile(AppStrings.LinkToRvtPluginGithubText);
     }
     #endregion
-    #region OpenUrlWithMaxImportCadImports.
-    private void OpenUrlWithMaxImportCadImports(object sender, MouseButtonEventArgs e)
+    #region OpenSupportLink.
+    private void OpenSupportLink(object sender, MouseButtonEventArgs e)
     {
         // Opens the link.
         FileUtils.OpenFile(AppStrings.LinkToSupportPageText);
