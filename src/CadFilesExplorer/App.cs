@@ -57,15 +57,15 @@ namespace CadFilesExplorer
         public static bool IsLoaded = false;
         public static bool IsWorkshared = false;
         private static List<int> OwnerViewIds = new List<int>();
-        public static int MaxItemCount = 200;
+        public static int MaxViewCount = 200;
         public static Dictionary<string, int> ViewCounts = new Dictionary<string, int>();
         private static string RoamingFolder = string.Concat(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Lookup.Strings.DataFolder());
         public static string LocalDataRoot = string.Concat(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), Lookup.Strings.DataFolder());
         private static Dictionary<string, bool> DocumentRefreshLookup = new Dictionary<string, bool>();
-        public static int RetryCount = 0;
+        public static int SelectedTabIndex = 0;
         public static bool IsDebugMode = false;
-        public static bool IsInitialized = false;
-        public static bool HasPendingChanges = false;
+        public static bool BringTreeItemIntoView = false;
+        public static bool IsSearchingViews = false;
         public static SortDescriptionCollection InstanceSortDescriptions = new SortDescriptionCollection();
         public static SortDescriptionCollection TypeSortDescriptions = new SortDescriptionCollection();
         private static Dictionary<string, ObservableCollection<CadInstance>> DocumentInstancesCache = new Dictionary<string, ObservableCollection<CadInstance>>();
@@ -170,11 +170,11 @@ namespace CadFilesExplorer
         {
             ObservableCollection<CadType> CadTableNew = new ObservableCollection<CadType>();
             /*Get the collection of DWGs*/
-            FilteredElementCollector ThisDoc = new FilteredElementCollector(Doc);
-            ThisDoc.OfClass(typeof(CADLinkType))
+            FilteredElementCollector Collector = new FilteredElementCollector(Doc);
+            Collector.OfClass(typeof(CADLinkType))
                 .ToElements();
             IList<CADLinkType> ListCadTypes = new List<CADLinkType>();
-            foreach (Element elem in ThisDoc)
+            foreach (Element elem in Collector)
             {
                 ListCadTypes.Add(elem as CADLinkType);
             }
@@ -206,11 +206,11 @@ namespace CadFilesExplorer
                     break;
                 }
                 CadLinkTypeInfo AllInformationTypes = new CadLinkTypeInfo(item, Doc);
-                CadType CadTypeTableNew = new CadType(false, AllInformationTypes.ImportUri,
+                CadType CadTypeRow = new CadType(false, AllInformationTypes.ImportUri,
                     AllInformationTypes.TypeCode, AllInformationTypes.Details,
                     AllInformationTypes.ElementIdValue, AllInformationTypes.LinkStatus,
                     AllInformationTypes.InstanceCount);
-                CadTableNew.Add(CadTypeTableNew);
+                CadTableNew.Add(CadTypeRow);
                 if (ProgressDialog != null)
                 {
                     ProgressDialog.AdvanceProgress();
@@ -236,15 +236,15 @@ namespace CadFilesExplorer
         {
             ObservableCollection<CadInstance> CadTableNew = new ObservableCollection<CadInstance>();
             /*Get the collection of DWGs*/
-            FilteredElementCollector ThisDoc = new FilteredElementCollector(Doc);
-            ThisDoc.OfClass(typeof(ImportInstance))
+            FilteredElementCollector Collector = new FilteredElementCollector(Doc);
+            Collector.OfClass(typeof(ImportInstance))
                 .ToElements();
-            IList<ImportInstance> ListCadTypes = new List<ImportInstance>();
-            foreach (Element elem in ThisDoc)
+            IList<ImportInstance> ListCadInstances = new List<ImportInstance>();
+            foreach (Element elem in Collector)
             {
-                ListCadTypes.Add(elem as ImportInstance);
+                ListCadInstances.Add(elem as ImportInstance);
             }
-            int CurrentCADCount = ListCadTypes.Count();
+            int CurrentCADCount = ListCadInstances.Count();
             string Sub = @"Collected " + CurrentCADCount.ToString() + " DWG & SAT Files In Revit";
             string StatusMessage = Lookup.Strings.CheckUpdateInstances();
             if (IsUpdate)
@@ -265,7 +265,7 @@ namespace CadFilesExplorer
             OwnerViewIds.Clear();
             // As with types, cancelling leaves a partial instance list that is still cached and
             // returned.
-            foreach (ImportInstance item in ListCadTypes)
+            foreach (ImportInstance item in ListCadInstances)
             {
                 if (CancelRequested == true)
                 {
@@ -273,12 +273,12 @@ namespace CadFilesExplorer
                     break;
                 }
                 ImportInstanceInfo AllInformationInstances = new ImportInstanceInfo(item, Doc);
-                CadInstance CadTypeTableNew = new CadInstance(false, AllInformationInstances.ImportUri, AllInformationInstances.TypeCode,
+                CadInstance CadInstanceRow = new CadInstance(false, AllInformationInstances.ImportUri, AllInformationInstances.TypeCode,
                     AllInformationInstances.Details, AllInformationInstances.DisplayName,
                     AllInformationInstances.ElementIdValue, AllInformationInstances.LinkKind,
                     AllInformationInstances.OwnerViewInfo, AllInformationInstances.OwnerViewId,
                     AllInformationInstances.VisibilityUri, AllInformationInstances.Visibility);
-                CadTableNew.Add(CadTypeTableNew);
+                CadTableNew.Add(CadInstanceRow);
                 if (AllInformationInstances.OwnerViewId != -1)
                 {
                     OwnerViewIds.Add(AllInformationInstances.OwnerViewId);
@@ -396,40 +396,40 @@ namespace CadFilesExplorer
         /// <summary>
         /// Refreshes the cached instance and type tables of the active document when relevant changes are made
         /// </summary>
-        public static void OnDocumentChanged(object RevitSender, DocumentChangedEventArgs RevitWatcher)
+        public static void OnDocumentChanged(object RevitSender, DocumentChangedEventArgs ChangeArgs)
         {
-            Autodesk.Revit.DB.Document Doc = RevitWatcher.GetDocument();
+            Autodesk.Revit.DB.Document Doc = ChangeArgs.GetDocument();
             // Documents are matched by title, not by identity, so two open documents with the same
             // title share one cache entry and one refresh flag.
             if (Doc.Title != ActiveDocumentTitle)
             {
                 return;
             }
-            List<string> RevitModified = RevitWatcher.GetTransactionNames().ToList<string>();
-            bool TypeResult = false;
+            List<string> TransactionNames = ChangeArgs.GetTransactionNames().ToList<string>();
+            bool RefreshNeeded = false;
             // The instance and type checks run when no window is open, so the document can be
             // marked for refresh, or when the window's RefreshCheckBox is ticked; with it unticked,
             // instance and type edits are ignored.
             if (ExplorerWindow == null || (ExplorerWindow != null && ExplorerWindow.RefreshCheckBox.IsChecked == true))
             {
-                if (ApiClient.ContainsAny(RevitModified, InstancePropertyNames))
+                if (ApiClient.ContainsAny(TransactionNames, InstancePropertyNames))
                 {
-                    TypeResult = true;
+                    RefreshNeeded = true;
                 }
 
-                if (ApiClient.ContainsAny(RevitModified, ImportPropertyNames))
+                if (ApiClient.ContainsAny(TransactionNames, ImportPropertyNames))
                 {
-                    TypeResult = true;
+                    RefreshNeeded = true;
                 }
                 /*Get the instance changes from the change collector*/
                 ElementClassFilter ClassFilter =
                       new ElementClassFilter(typeof(ImportInstance));
-                ICollection<ElementId> InstChangesAdded = RevitWatcher.GetAddedElementIds(ClassFilter);
+                ICollection<ElementId> InstChangesAdded = ChangeArgs.GetAddedElementIds(ClassFilter);
                 if (InstChangesAdded.Count > 0)
                 {
-                    TypeResult = true;
+                    RefreshNeeded = true;
                 }
-                ICollection<ElementId> InstChangesDeleted = RevitWatcher.GetDeletedElementIds();
+                ICollection<ElementId> InstChangesDeleted = ChangeArgs.GetDeletedElementIds();
                 if (InstChangesDeleted.Count > 0)
                 {
                     foreach (ElementId DeletedId in InstChangesDeleted)
@@ -440,19 +440,17 @@ namespace CadFilesExplorer
                         // never collected under this title.
                         foreach (CadInstance DocInstance in DocumentInstancesCache[Doc.Title])
                         {
-                            int IDInt = DocInstance.FileId;
-                            if (ElementIdExtensions.ToInt(DeletedId) == IDInt)
+                            if (ElementIdExtensions.ToInt(DeletedId) == DocInstance.FileId)
                             {
-                                TypeResult = true;
+                                RefreshNeeded = true;
                                 break;
                             }
                         }
                         foreach (CadType DocType in DocumentTypesCache[Doc.Title])
                         {
-                            int IDInt = DocType.TypeId;
-                            if (ElementIdExtensions.ToInt(DeletedId) == IDInt)
+                            if (ElementIdExtensions.ToInt(DeletedId) == DocType.TypeId)
                             {
-                                TypeResult = true;
+                                RefreshNeeded = true;
                                 break;
                             }
                         }
@@ -464,28 +462,26 @@ namespace CadFilesExplorer
             if (ExplorerWindow == null || (ExplorerWindow != null && ExplorerWindow.ViewChangesCheckBox.IsChecked == true))
             {
                 /*Check the view changes that touch the owner views of the instances*/
-                if (ApiClient.ContainsAny(RevitModified, ViewPropertyNames) ||
-                    ApiClient.ContainsAny(RevitModified, ViewParameterNames) ||
-                    ApiClient.ContainsAny(RevitModified, ViewSettingNames))
+                if (ApiClient.ContainsAny(TransactionNames, ViewPropertyNames) ||
+                    ApiClient.ContainsAny(TransactionNames, ViewParameterNames) ||
+                    ApiClient.ContainsAny(TransactionNames, ViewSettingNames))
                 {
                     ElementClassFilter ViewFilter = new ElementClassFilter(typeof(View));
-                    ICollection<ElementId> TypeChanges = RevitWatcher.GetModifiedElementIds(ViewFilter);
-                    if (TypeChanges.Count > 0)
+                    ICollection<ElementId> ViewChanges = ChangeArgs.GetModifiedElementIds(ViewFilter);
+                    if (ViewChanges.Count > 0)
                     {
-                        List<int> IDs = TypeChanges.Select(r => ElementIdExtensions.ToInt(r)).ToList();
+                        List<int> IDs = ViewChanges.Select(r => ElementIdExtensions.ToInt(r)).ToList();
                         // OwnerViewIds holds the owner views of the instances listed for the active
                         // document, whether collected or taken from the cache.
                         if (IDs.Intersect(OwnerViewIds).Any())
                         {
-                            TypeResult = true;
+                            RefreshNeeded = true;
                         }
                     }
                 }
             }
-            if (TypeResult)
+            if (RefreshNeeded)
             {
-                ElementId ElemIdentity;
-
                 // With no window open, the work is deferred: the title is flagged and the next
                 // ShowExplorer collects again instead of collecting inside the change event.
                 if (ExplorerWindow == null)
@@ -514,19 +510,17 @@ namespace CadFilesExplorer
                     foreach (CadInstance SelectedInstance in
                         ExplorerWindow.InstancesGrid.SelectedItems)
                     {
-                        int C = SelectedInstance.FileId;
-                        SelectedInstances.Add(C);
+                        SelectedInstances.Add(SelectedInstance.FileId);
                     }
                     List<int> SelectedTypes = new List<int> { };
                     foreach (CadType SelectedType in
                         ExplorerWindow.TypesGrid.SelectedItems)
                     {
-                        int C = SelectedType.TypeId;
-                        SelectedTypes.Add(C);
+                        SelectedTypes.Add(SelectedType.TypeId);
                     }
-                    MainViewModel SetData = new MainViewModel(InstanceTable,
+                    MainViewModel NewViewModel = new MainViewModel(InstanceTable,
                         TypeTable, ViewInstances, TreeItems);
-                    ExplorerWindow.DataContext = SetData;
+                    ExplorerWindow.DataContext = NewViewModel;
                     foreach (System.ComponentModel.SortDescription Sort in InstanceSortDescriptions)
                     {
                         ExplorerWindow.InstancesGrid.Items.SortDescriptions.Add(Sort);
@@ -557,8 +551,7 @@ namespace CadFilesExplorer
                 }
                 // If the view remembered in ActiveViewId no longer exists in the changed document,
                 // the view list shown in the window is cleared.
-                ElemIdentity = new ElementId((long)ActiveViewId);
-                if (Doc.GetElement(ElemIdentity) == null)
+                if (Doc.GetElement(new ElementId((long)ActiveViewId)) == null)
                 {
                     ViewInstances.Clear();
                 }
@@ -613,7 +606,7 @@ namespace CadFilesExplorer
                     ActiveDocumentTitle = DocNew.Title;
                     IsWorkshared = DocNew.IsWorkshared;
                     MainViewModel TableModel = ExplorerWindow.ViewModel;
-                    int TableCount = 0;
+                    int InstanceCount = 0;
                     // Cached lists for the new document are reused only when it is not flagged for
                     // refresh. The flag is read once, before collecting the instances clears it, so
                     // a flagged document gets fresh types as well.
@@ -621,7 +614,7 @@ namespace CadFilesExplorer
                     if (DocumentInstancesCache.ContainsKey(DocNew.Title) && !RefreshFlagged)
                     {
                         TableModel.InstanceTable = DocumentInstancesCache[DocNew.Title];
-                        TableCount = DocumentInstancesCache[DocNew.Title].Count;
+                        InstanceCount = DocumentInstancesCache[DocNew.Title].Count;
                         OwnerViewIds = TableModel.InstanceTable.Select(r => r.ViewId).Where(r => r != -1).ToList();
                     }
                     else
@@ -632,13 +625,13 @@ namespace CadFilesExplorer
                         DocumentInstancesCache[DocNew.Title] = CadTable;
                         DocumentRefreshLookup[DocNew.Title] = false;
 
-                        TableCount = CadTable.Count;
+                        InstanceCount = CadTable.Count;
                     }
-                    int TableCountTwo = 0;
+                    int TypeCount = 0;
                     if (DocumentTypesCache.ContainsKey(DocNew.Title) && !RefreshFlagged)
                     {
                         TableModel.TypeTable = DocumentTypesCache[DocNew.Title];
-                        TableCountTwo = DocumentTypesCache[DocNew.Title].Count;
+                        TypeCount = DocumentTypesCache[DocNew.Title].Count;
                     }
                     else
                     {
@@ -651,7 +644,7 @@ namespace CadFilesExplorer
                         // missing.
                         DocumentRefreshLookup[DocNew.Title] = false;
 
-                        TableCountTwo = CadTable.Count;
+                        TypeCount = CadTable.Count;
                     }
 
                     TableModel.ViewTable = ExplorerWindow.ViewModel.ViewTable;
@@ -663,11 +656,11 @@ namespace CadFilesExplorer
                     ExplorerWindow.DataContext = TableModel;
                     // The window opens on the first tab that has rows: instances if there are any,
                     // otherwise types. With both empty, the current tab is kept.
-                    if (TableCount > 0)
+                    if (InstanceCount > 0)
                     {
                         ExplorerWindow.MainTabs.SelectedIndex = 0;
                     }
-                    else if (TableCountTwo > 0)
+                    else if (TypeCount > 0)
                     {
                         ExplorerWindow.MainTabs.SelectedIndex = 1;
                     }
@@ -679,13 +672,13 @@ namespace CadFilesExplorer
             // Return Ribbon Panel if present
             RibbonPanel currentPanel = null;
             IList<RibbonPanel> ribbonPanels = application.GetRibbonPanels();
-            foreach (RibbonPanel tab in ribbonPanels)
+            foreach (RibbonPanel panel in ribbonPanels)
             {
                 // An existing panel whose name matches is reused, so the button is not placed in a
                 // second panel of the same name.
-                if (tab.Name == Lookup.Strings.Tab())
+                if (panel.Name == Lookup.Strings.Tab())
                 {
-                    currentPanel = tab;
+                    currentPanel = panel;
                     break;
                 }
             }

@@ -88,12 +88,12 @@ public partial class MainWindow : Window
     private void SetButtonVisibilities()
     {
         // Target selected tab control.
-        TabItem ti = MainTabs.SelectedItem as TabItem;
+        TabItem tab = MainTabs.SelectedItem as TabItem;
         // Trim lets a header with surrounding whitespace still match the case labels exactly. If a
         // header matches none of them, the default case hides every button in the panel.
-        string ts = ti.Header.ToString().Trim();
+        string header = tab.Header.ToString().Trim();
         List<string> listOfVisibleButtons = new List<string>();
-        switch (ts)
+        switch (header)
         {
             case AppStrings.InstancesTabHeader:
                 listOfVisibleButtons = new List<string> { AppStrings.ShowInstanceButtonName, AppStrings.DeleteInstanceButtonName, 
@@ -130,7 +130,7 @@ public partial class MainWindow : Window
     private void Window_Loaded(object sender, RoutedEventArgs e)
     {
         // Restores the previously selected tab.
-        MainTabs.SelectedIndex = App.RetryCount;
+        MainTabs.SelectedIndex = App.SelectedTabIndex;
         // The stored index must be applied before the buttons are set, because
         // SetButtonVisibilities reads the header of the selected tab.
         SetButtonVisibilities();
@@ -195,10 +195,9 @@ public partial class MainWindow : Window
         {
             if (App.ViewCounts.ContainsKey(App.ActiveDocumentTitle))
             {
-                if (App.ViewCounts[App.ActiveDocumentTitle] > App.MaxItemCount)
+                if (App.ViewCounts[App.ActiveDocumentTitle] > App.MaxViewCount)
                 {
-                    string messageBoxText = AppStrings.ModificationOfInstanceAndTypeObjectsText;
-                    MessageBoxResult result = MessageBox.Show(messageBoxText, AppStrings.TitlePromptObjects, MessageBoxButton.YesNo, MessageBoxImage.Question);
+                    MessageBoxResult result = MessageBox.Show(AppStrings.ModificationOfInstanceAndTypeObjectsText, AppStrings.TitlePromptObjects, MessageBoxButton.YesNo, MessageBoxImage.Question);
                     // Choosing No leaves SelectedInstances and pendingAction as they were from the
                     // last request.
                     if (result == MessageBoxResult.No)
@@ -227,8 +226,7 @@ public partial class MainWindow : Window
         // Takes all selected instances and assigns them to the computing variables and method call.
         foreach (var selectedItem in InstancesGrid.SelectedItems)
         {
-            CadInstance cadInstance = selectedItem as CadInstance;
-            SelectedInstances.Add(cadInstance);
+            SelectedInstances.Add(selectedItem as CadInstance);
         }
 
         if (SelectedInstances.Count > 0)
@@ -279,8 +277,7 @@ public partial class MainWindow : Window
         {
             if (App.IsWorkshared)
             {
-                string messageBoxText = AppStrings.RemovalOfWorksharedInstanceText;
-                MessageBoxResult result = MessageBox.Show(messageBoxText, AppStrings.TitlePromptRemoval, MessageBoxButton.YesNo, MessageBoxImage.Question);
+                MessageBoxResult result = MessageBox.Show(AppStrings.RemovalOfWorksharedInstanceText, AppStrings.TitlePromptRemoval, MessageBoxButton.YesNo, MessageBoxImage.Question);
                 if (result == MessageBoxResult.No)
                     return;
             }
@@ -307,8 +304,7 @@ public partial class MainWindow : Window
         // Takes all selected types and assigns them to the computing variables and method call.
         foreach (var selectedItem in TypesGrid.SelectedItems)
         {
-            CadType cadType = selectedItem as CadType;
-            SelectedTypes.Add(cadType);
+            SelectedTypes.Add(selectedItem as CadType);
         }
 
         // Alerts user, if no types are selected.
@@ -362,12 +358,9 @@ public partial class MainWindow : Window
             return;
         }
 
-        ViewInstance vi;
-        vi = (ViewInstance)ViewsGrid.SelectedItem;
-
         // Adds the selected view to the view holder.
         SelectedViews.Clear();
-        SelectedViews.Add(vi);
+        SelectedViews.Add((ViewInstance)ViewsGrid.SelectedItem);
 
         // Sets the action for the external method call.
         pendingAction = action;
@@ -418,10 +411,10 @@ public partial class MainWindow : Window
         // Sets the size of the data grid and tree view visibility.
         Grid parentGrid = ViewsGrid.Parent as Grid;
         // With no views, exactly one row is stretched and every other row is set to zero height.
-        // App.HasPendingChanges picks whether that row is the searching one or the no-views one.
+        // App.IsSearchingViews picks whether that row is the searching one or the no-views one.
         if (ViewsGrid.Items.Count < 1)
         {
-            string tag = App.HasPendingChanges ?
+            string tag = App.IsSearchingViews ?
                 AppStrings.SearchViewsRowName :
                 AppStrings.NoViewsRowName;
 
@@ -486,19 +479,19 @@ public partial class MainWindow : Window
     #region TreeViewItems.
     private void TreeItem_Selected(object sender, RoutedEventArgs e)
     {
-        TreeViewItem tmp = sender as TreeViewItem;
+        TreeViewItem item = sender as TreeViewItem;
         // In debug mode, only leaf items (no children) are scrolled into view, on every selection.
         if (App.IsDebugMode)
         {
-            if (tmp.Items.Count == 0)
-                tmp.BringIntoView();
+            if (item.Items.Count == 0)
+                item.BringIntoView();
         }
         
         // Scrolls the item into view once.
-        else if (App.IsInitialized)
+        else if (App.BringTreeItemIntoView)
         {
-            tmp.BringIntoView();
-            App.IsInitialized = false;
+            item.BringIntoView();
+            App.BringTreeItemIntoView = false;
         }        
     }
     
@@ -599,7 +592,6 @@ public partial class MainWindow : Window
 
     private void ExportTree_Click(object sender, RoutedEventArgs e)
     {
-        string path;
         SaveFileDialog sfd = new SaveFileDialog();
         sfd.FileName = AppStrings.FamiliesTreeFileName;
         sfd.Filter = AppStrings.XmlFileDialog;
@@ -607,10 +599,8 @@ public partial class MainWindow : Window
         //Show the dialog and save results.
         if (sfd.ShowDialog().GetValueOrDefault())
         {
-            path = sfd.FileName;
-
             // Using text writer as I only want to write a file and not read one.
-            using (StreamWriter writer = new StreamWriter(path))
+            using (StreamWriter writer = new StreamWriter(sfd.FileName))
             {
                 // Create a serializer object.
                 XmlSerializer serializer =
@@ -649,7 +639,7 @@ public partial class MainWindow : Window
         private void OnWindowClosed(object sender, EventArgs e)
         {
             // Stores context variables.
-            App.RetryCount = MainTabs.SelectedIndex;
+            App.SelectedTabIndex = MainTabs.SelectedIndex;
             
             // Sets the collections for sorting on load.
             App.InstanceSortDescriptions.Clear();

@@ -65,7 +65,7 @@ namespace CadFilesExplorer.Models
             Autodesk.Revit.ApplicationServices.Application application)
         {
             // The views grid reads this flag to show its searching row while the list is empty.
-            App.HasPendingChanges = true;
+            App.IsSearchingViews = true;
             // The window binds this collection, so it is refilled rather than replaced.
             App.ViewInstances.Clear();
             Document doc = uiApp.ActiveUIDocument.Document;
@@ -107,7 +107,7 @@ namespace CadFilesExplorer.Models
             App.TitleLabel = App.ViewInstances.Count + " views show the selected imports";
             // OnDocumentChanged clears the list when this view no longer exists.
             App.ActiveViewId = App.ViewInstances.Count > 0 ? App.ViewInstances[0].ViewId : -1;
-            App.HasPendingChanges = false;
+            App.IsSearchingViews = false;
             // The window copies the title texts only when it is built, so an open window is
             // given them here.
             window.TitleText.Text = App.TitleText;
@@ -168,7 +168,7 @@ namespace CadFilesExplorer.Models
             App.LastStatus = root.Children.Count + " families hold CAD imports";
             App.SelectionLabel = "Select a root family, then press Families to open it.";
             // Lets the first selected node scroll into view once.
-            App.IsInitialized = true;
+            App.BringTreeItemIntoView = true;
         }
 
         /// <summary>
