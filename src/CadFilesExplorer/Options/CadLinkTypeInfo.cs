@@ -41,7 +41,7 @@ namespace CadFilesExplorer.Options
         public CadLinkTypeInfo(CADLinkType cadLinkType, Document document)
         {
             ElementIdValue = RevitExtensions.ElementIdExtensions.ToInt(cadLinkType.Id);
-            Details = cadLinkType.get_Parameter(BuiltInParameter.SYMBOL_FAMILY_AND_TYPE_NAMES_PARAM).AsString() + System.Environment.NewLine + Lookup.Strings.Bj() + ElementIdValue; ;
+            Details = cadLinkType.get_Parameter(BuiltInParameter.SYMBOL_FAMILY_AND_TYPE_NAMES_PARAM).AsString() + System.Environment.NewLine + Lookup.Strings.Bj() + ElementIdValue;
             // Same three-character suffix rule as ImportInstanceInfo; unlike there, Details is not
             // trimmed first.
             TypeCode = Details.Split('.').Last().Substring(0, 3);

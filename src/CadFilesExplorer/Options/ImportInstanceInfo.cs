@@ -72,7 +72,7 @@ namespace CadFilesExplorer.Options
 
             ElementIdValue = RevitExtensions.ElementIdExtensions.ToInt(importInstance.Id);
             DisplayName = importInstance.get_Parameter(BuiltInParameter.ELEM_TYPE_PARAM).AsValueString();
-            Details = DisplayName + System.Environment.NewLine + Lookup.Strings.Bj() + ElementIdValue; ; ;
+            Details = DisplayName + System.Environment.NewLine + Lookup.Strings.Bj() + ElementIdValue;
             LinkKind = importInstance.IsLinked ? Lookup.Strings.Dd() : Lookup.Strings.DD(); //Linked or Imported
             // The text after the last '.' of Details is cut to three characters, e.g.
             // "plan.dwg\nId 123" gives "dwg"; a shorter suffix throws here.

@@ -53,22 +53,22 @@ namespace CadFilesExplorer.Options
                     // category hiding decide.
                     if (!view.CropBoxActive)
                     {
-                        bool element_VisibilityCategory = instance.IsHidden(view);
+                        bool isElementHidden = instance.IsHidden(view);
 
-                        if (!element_VisibilityCategory)
+                        if (!isElementHidden)
                         {
                             Category category = instance.Category;
-                            while (category != null && !element_VisibilityCategory)
+                            while (category != null && !isElementHidden)
                             {
                                 if (category.get_AllowsVisibilityControl(view))
                                 {
-                                    element_VisibilityCategory = !(category.get_Visible(view));
+                                    isElementHidden = !(category.get_Visible(view));
                                 }
 
                                 category = category.Parent;
                             }
                         }
-                        return element_VisibilityCategory;
+                        return isElementHidden;
                     }
 
 
