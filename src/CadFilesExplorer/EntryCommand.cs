@@ -48,8 +48,8 @@ namespace CadFilesExplorer
                     return Result.Failed;
                 }
 
-                var workSharingDialogService = new DocumentEventHook();
-                var taskDialogService = new CommandRouter();
+                var eventHook = new DocumentEventHook();
+                var router = new CommandRouter();
 
                 // Licence and first-open checks run only when no explorer is already showing,
                 // because IsBusy is set just before ShowExplorer.
@@ -58,13 +58,13 @@ namespace CadFilesExplorer
                     var doesAPIhasLicense = FileTypeResolver.ResolveFileType(App.LicenseKey);
                     if (doesAPIhasLicense == CadExplorerOption.Option1)
                     { 
-                        var AccountName = new CadSubmitWindow(uiApp, workSharingDialogService, taskDialogService);
+                        var AccountName = new CadSubmitWindow(uiApp, eventHook, router);
                         ApiClient.ShowModal(AccountName, mainWindow, true);
                         return Result.Succeeded;
                     }
                     else if (doesAPIhasLicense != default(CadExplorerOption))
                     {
-                        var okToContinue = new UploadWindow(uiApp, workSharingDialogService, taskDialogService, doesAPIhasLicense);
+                        var okToContinue = new UploadWindow(uiApp, eventHook, router, doesAPIhasLicense);
                         ApiClient.ShowModal(okToContinue, mainWindow, true);
                         return Result.Failed;
                     }
@@ -84,7 +84,7 @@ namespace CadFilesExplorer
                 }
 
                 App.IsBusy = true;
-                App.ShowExplorer(uiApp, workSharingDialogService, taskDialogService);
+                App.ShowExplorer(uiApp, eventHook, router);
                 return Result.Succeeded;
             }
             catch (Exception ex)
