@@ -197,7 +197,7 @@ public partial class MainWindow : Window
             {
                 if (App.ViewCounts[App.ActiveDocumentTitle] > App.MaxViewCount)
                 {
-                    MessageBoxResult result = MessageBox.Show(AppStrings.ModificationOfInstanceAndTypeObjectsText, AppStrings.TitlePromptObjects, MessageBoxButton.YesNo, MessageBoxImage.Question);
+                    MessageBoxResult result = MessageBox.Show(AppStrings.ManyViewsWarningText, AppStrings.TitlePromptShowInstance, MessageBoxButton.YesNo, MessageBoxImage.Question);
                     // Choosing No leaves SelectedInstances and pendingAction as they were from the
                     // last request.
                     if (result == MessageBoxResult.No)

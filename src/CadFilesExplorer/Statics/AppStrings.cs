@@ -70,8 +70,8 @@ namespace CadFilesExplorer.Statics
         public const string emptySelectionText = "Nothing is selected. Select one row first.";
         public const string emptyFamily = "The families tree is empty. Load the families first.";
         public const string SelectionOfRootFamiliesText = "Select a family at the top level of the tree to open it.";
-        public const string TitlePromptObjects = "Show instance";
-        public const string ModificationOfInstanceAndTypeObjectsText = "This instance is shown in all views and the document has many views, so finding a view to show it in may take a while. Continue?";
+        public const string TitlePromptShowInstance = "Show instance";
+        public const string ManyViewsWarningText = "This instance is shown in all views and the document has many views, so finding a view to show it in may take a while. Continue?";
         public const string TitlePromptRemoval = "Delete instance";
         public const string RemovalOfWorksharedInstanceText = "This instance is shown in all views of a workshared document; deleting it changes the model for everyone who works on it. Delete it anyway?";
     }
